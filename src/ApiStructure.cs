@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SystemClass;
 using GeneralClass;
-using ErrorClass;
 
 namespace GSTReturns
 {

@@ -351,7 +351,7 @@ namespace GSTReturns
                                 temp["CustomerGSTIN"] = temp1["GSTIN"];
                                 temp["InvoiceNo"] = temp1["OrginalInvNo"];
                                 temp["InvoiceDate"] = date;
-                                temp["CDNNO"] = revdate;
+                                temp["CDNNO"] = temp1["RevisedDCNoteNo"];
                                 temp["CDNDate"] = temp1["RevisedDCNoteDate"];
                                 temp["InvoiceValue"] = temp1["TotalDiffValue"];
                                 temp["Pos"] = temp1["Pos"] + "-"+temp1["StateName"];
@@ -374,7 +374,7 @@ namespace GSTReturns
                                 DataRow temp = cdnurt.NewRow();
                                 temp["InvoiceNo"] = temp1["OrginalInvNo"];
                                 temp["InvoiceDate"] = date;
-                                temp["CDNNO"] = revdate;
+                                temp["CDNNO"] = temp1["RevisedDCNoteNo"];
                                 temp["CDNDate"] = temp1["RevisedDCNoteDate"];
                                 temp["InvoiceValue"] = temp1["TotalDiffValue"];
                                 temp["Pos"] = temp1["Pos"] + "-" + temp1["StateName"];
