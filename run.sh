@@ -32,7 +32,7 @@ test)
     exit $status
     ;;
 example)
-    dotnet build -v q example
+    dotnet build -v q -nologo example
     xvfb-run -a mono example/bin/Debug/net48/Example.exe
     ;;
 esac

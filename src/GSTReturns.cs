@@ -1320,7 +1320,7 @@ namespace GSTReturns
                 sb.AppendLine("\"iamt\":" + b2cziamt.ToString()  + ",");
                 sb.AppendLine("\"csamt\":" + b2czcsamt.ToString()+ ",");
                 sb.AppendLine("  },");
-                sb.AppendLine("\"osup_nil_exmp\": { \"txval\":" + nilexmp.ToString() + ",");
+                sb.AppendLine("\"osup_nil_exmp\": { \"txval\":" + nilexmp.ToString() + " },");
                 sb.AppendLine("\"isup_rev\":{");
                 sb.AppendLine("\"txval\":" + b2brevcharge.ToString()  + ",");
                 sb.AppendLine("\"iamt\":" + b2brciamt.ToString()+ ",");
@@ -1356,7 +1356,7 @@ namespace GSTReturns
                 sb.AppendLine("\"itc_elg\": {");
                 sb.AppendLine("\"itc_avl\": [" );
                 sb.AppendLine("{" );
-                sb.AppendLine("\"type\":ISRC,");
+                sb.AppendLine("\"type\":\"ISRC\",");
                 sb.AppendLine("\"iamt\": 0,");
                 sb.AppendLine("\"camt\": 0,");
                 sb.AppendLine("\"samt\":0,");
@@ -1365,7 +1365,7 @@ namespace GSTReturns
                 sb.AppendLine(" ],");
                 sb.AppendLine("\"itc_rev\": [");
                 sb.AppendLine(" {");
-                sb.AppendLine("\"type\":ISRC,");
+                sb.AppendLine("\"type\":\"ISRC\",");
                 sb.AppendLine("\"iamt\":0,");
                 sb.AppendLine("\"camt\":0,");
                 sb.AppendLine("\"samt\":0,");
@@ -1380,7 +1380,7 @@ namespace GSTReturns
                 sb.AppendLine("},");
                 sb.AppendLine("\"itc_inelg\": [");
                 sb.AppendLine("{");
-                sb.AppendLine("\"type\":ISRC,");
+                sb.AppendLine("\"type\":\"ISRC\",");
                 sb.AppendLine("\"iamt\":0,");
                 sb.AppendLine("\"camt\":0,");
                 sb.AppendLine("\"samt\":0,");
@@ -1391,7 +1391,7 @@ namespace GSTReturns
                 sb.AppendLine("\"inward_sup\": {");
                 sb.AppendLine("\"isup_details\":[");
                 sb.AppendLine(" {");
-                sb.AppendLine("\"type\":GST,");
+                sb.AppendLine("\"type\":\"GST\",");
                 sb.AppendLine("\"inter\":0,");
                 sb.AppendLine("\"intra\":0,");
                 sb.AppendLine(" }");
@@ -1407,7 +1407,7 @@ namespace GSTReturns
                 sb.AppendLine(" }");
                 sb.AppendLine("}");
                 sb.AppendLine(" ]");
-                sb.AppendLine("}");
+                sb.AppendLine("}]");
                 string data = sb.ToString();
                 string URL = "https://api2.karvygst.com/WebAPI/GSTR3BInvoice/GSTR3B";
                 string clientid = "<karvy-client-id>";

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using GeneralClass;
 using Npgsql;
+using Stubs;
 using SystemClass;
 using Xunit;
 
@@ -24,6 +25,8 @@ namespace GSTReturns.Tests
         public const string ExecutableDir = @"C:\ERP\TESTCO";
         protected static readonly string Dir = Path.Combine(Path.GetTempPath(), "gst-tests");
         private static bool loaded;
+        /// <summary>The Karvy stand-in, where the code's Karvy addresses lead.</summary>
+        protected static readonly KarvyStub Karvy = StartKarvy();
 
         protected readonly GSTReturns Returns = new GSTReturns();
 
@@ -43,6 +46,14 @@ namespace GSTReturns.Tests
                 cmd.ExecuteNonQuery();
             }
             loaded = true;
+        }
+
+        private static KarvyStub StartKarvy()
+        {
+            KarvyStub karvy = new KarvyStub();
+            Loopback.Route("https://api.karvygst.com/", karvy.Port);
+            Loopback.Route("https://api2.karvygst.com/", karvy.Port);
+            return karvy;
         }
 
         protected static DateTime Day(int year, int month, int day)

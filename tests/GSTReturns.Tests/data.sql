@@ -39,3 +39,55 @@ insert into VATDtl (GLVTSERIES, GLVHNO, GLDREFNO, GLDREFDT, GLHSNCODE, GLTXSEQNO
     ('SA', '103', '', null, '3004', 'SG1', 6, 6, 0, 1000, 60, 60, 0, 5),
     ('SR', '201', 'SA101', '2017-08-05', '3004', 'SG1', 6, 6, 0, 200, 12, 12, 0, 2),
     ('SR', '202', 'SA103', '2017-08-07', '3004', 'SG1', 6, 6, 0, 100, 6, 6, 0, 1);
+
+-- Sep 2017: the Karvy uploads. One line of each kind that Karvy finds invalid.
+insert into GSTSales ("TranAlias", "FKLocationID", "processgstin", "CustomerName", "CustomerGSTIN", "InvoiceNo",
+    "InvoiceDate", "Invoicevalue", "pos", "StateName", "hsnsac", "taxablevalue", "igstRate", "igstAmount") values
+    ('GS', 1, '27AAACS1234A1Z2', 'Kaveri', '29AAFCK9012C1ZP', 'K1', '2017-09-05', 1120, '29', 'Karnataka', '3004', 1000, 12, 120),
+    ('GS', 1, '27AAACS1234A1Z2', 'Mehta', '24AAGCM3456D1ZX', 'K2', '2017-09-06', 1120, '24', 'Gujarat', '3004', 1000, 12, 120);
+insert into GSTSalesCrNote ("TranAlias", "FKLocationID", "processgstin", "GSTIN", "Typeofnote", "RevisedDCNoteNo",
+    "RevisedDCNoteDate", "TotalDiffValue", "OrginalInvNo", "OrginalInvDate", "DiffValue", "IGSTRate", "IGSTAmount") values
+    ('GS', 1, '27AAACS1234A1Z2', '29AAFCK9012C1ZP', 'Credit', 'KC1', '2017-09-10', 112, 'K1', '2017-09-05', 100, 12, 12),
+    ('GS', 1, '27AAACS1234A1Z2', '29AAFCK9012C1ZP', 'Credit', 'KC-2017-000000002', '2017-09-11', 112, 'K1', '2017-09-05', 100, 12, 12);
+insert into GSTPurchase ("TranAlias", "FKLocationID", "processgstin", "supplierGSTIN", "supplierName", "InvoiceNo",
+    "invoiceDate", "TotalTaxableValue", "TotalInvoiceValue", "taxablevalue", "igstRate", "igstAmount") values
+    ('GP', 1, '27AAACS1234A1Z2', '24AAGCM3456D1ZQ', 'Mehta', 'M-77', '2017-09-02', 1000, 1120, 1000, 12, 120),
+    ('GP', 1, '27AAACS1234A1Z2', '33AAHCT7890E1Z9', 'Tamil', 'T-9', '2017-09-03', 1000, 1120, 1000, 12, 120);
+insert into GSTPurDrNote ("TranAlias", "FKLocationID", "processgstin", "GSTIN", "Typeofnote", "RevisedDCNoteNo",
+    "RevisedDCNoteDate", "TotalDiffValue", "OrginalInvNo", "OrginalInvDate", "DiffValue", "IGSTRate", "IGSTAmount") values
+    ('GP', 1, '27AAACS1234A1Z2', '24AAGCM3456D1ZQ', 'Debit', 'D1', '2017-09-15', 112, 'M-77', '2017-09-02', 100, 12, 12),
+    ('GP', 1, '27AAACS1234A1Z2', '24AAGCM3456D1ZQX', 'Debit', 'D2', '2017-09-16', 112, 'M-77', '2017-09-02', 100, 12, 12);
+
+insert into VATHDR (GLVTSERIES, GLVHNO, GLDATE, GLTRNTYPE, GLACNAME, GLGSTNO, GLAMOUNT, GLSNSTCD, GLSNSTATE, GLREFNO,
+    GLREFDT, GLREVCHARG) values
+    ('SB', '301', '2017-09-05', 'SI', 'Kaveri', '29AAFCK9012C1ZP', 1120, '29', 'Karnataka', '', null, false),
+    ('SB', '302', '2017-09-06', 'SI', 'Typo Traders', 'AB1234567890123', 560, '27', 'Maharashtra', '', null, false),
+    ('SB', '303', '2017-09-07', 'SI', 'Own branch', '27AAACS1234A1Z2', 560, '27', 'Maharashtra', '', null, false),
+    ('SB', '304', '2017-09-08', 'SI', 'Mehta', '24AAGCM3456D1ZX', 1180, '24', 'Gujarat', '', null, false),
+    ('SC', '401', '2017-09-10', 'SR', 'Kaveri', '29AAFCK9012C1ZP', 112, '29', 'Karnataka', '', null, false),
+    ('SC', '402', '2017-09-11', 'SR', 'Typo Traders', 'AB1234567890123', 56, '27', 'Maharashtra', '', null, false),
+    ('SC', '403', '2017-09-12', 'SR', 'Kaveri', '29AAFCK9012C1ZP', 56, '29', 'Karnataka', '', null, false),
+    ('PB', '501', '2017-09-03', 'PI', 'Mehta', '24AAGCM3456D1ZQ', 1710, '24', 'Gujarat', 'INV 77\A', '2017-09-02', false),
+    ('PB', '502', '2017-09-04', 'PI', 'Own branch', '27AAACS1234A1Z2', 560, '27', 'Maharashtra', '', null, true),
+    ('PB', '503', '2017-09-05', 'PI', 'Own branch', '27AAACS1234A1Z2', 560, '27', 'Maharashtra', '', null, false),
+    ('PB', '504', '2017-09-06', 'PI', 'Farmer', '', 500, '27', 'Maharashtra', '', null, false),
+    ('PB', '505', '2017-09-07', 'PI', 'Mehta', '24AAGCM3456D1ZX', 1120, '24', 'Gujarat', 'INV 78', '2017-09-07', false),
+    ('PD', '601', '2017-09-15', 'PR', 'Mehta', '24AAGCM3456D1ZQ', 336, '24', 'Gujarat', '', null, false),
+    ('PD', '602', '2017-09-16', 'PR', 'Mehta', '24AAGCM3456D1ZX', 56, '24', 'Gujarat', '', null, false);
+insert into VATDtl (GLVTSERIES, GLVHNO, GLDREFNO, GLDREFDT, GLHSNCODE, GLCATNAME, GLTXSEQNO, GLTAXRATE, GLCGSTRATE,
+    GLIGSTRATE, GLTAXABLE, GLTAXAMT, GLCGSTAMT, GLIGSTAMT, GLADSCAMT, GLTOTQTY) values
+    ('SB', '301', '', null, '3004', 'Tablets', 'IG1', 0, 0, 12, 1000, 0, 0, 120, 5, 10),
+    ('SB', '302', '', null, '3004', 'Tablets', 'SG1', 6, 6, 0, 500, 30, 30, 0, 0, 5),
+    ('SB', '303', '', null, '3004', 'Tablets', 'SG1', 6, 6, 0, 500, 30, 30, 0, 0, 5),
+    ('SB', '304', '', null, '3004', 'Tablets', 'IG2', 0, 0, 18, 1000, 0, 0, 180, 0, 10),
+    ('SC', '401', 'SB301', '2017-09-05', '3004', 'Tablets', 'IG1', 0, 0, 12, 100, 0, 0, 12, 0, 1),
+    ('SC', '402', 'SB302', '2017-09-06', '3004', 'Tablets', 'SG1', 6, 6, 0, 50, 3, 3, 0, 0, 1),
+    ('SC', '403', 'SB301', '2017-09-05', '3004', 'Tablets', 'IG1', 0, 0, 12, -50, 0, 0, -6, 0, 1),
+    ('PB', '501', '', null, '3004', 'Tablets', 'IG1', 0, 0, 12, 1000, 0, 0, 120, 0, 10),
+    ('PB', '501', '', null, '3005', 'Dressings', 'IG2', 0, 0, 18, 500, 0, 0, 90, 0, 5),
+    ('PB', '502', '', null, '3004', 'Tablets', 'SG1', 6, 6, 0, 500, 30, 30, 0, 0, 5),
+    ('PB', '503', '', null, '3004', 'Tablets', 'SG1', 6, 6, 0, 500, 30, 30, 0, 0, 5),
+    ('PB', '504', '', null, '0701', 'Vegetables', 'SG0', 0, 0, 0, 500, 0, 0, 0, 0, 50),
+    ('PB', '505', '', null, '3004', 'Tablets', 'IG1', 0, 0, 12, 1000, 0, 0, 120, 0, 10),
+    ('PD', '601', 'INV\77', '2017-09-02', '3004', 'Tablets', 'IG1', 0, 0, 12, 300, 0, 0, 36, 0, 3),
+    ('PD', '602', 'INV\77', '2017-09-02', '3004', 'Tablets', 'IG1', 0, 0, 12, -50, 0, 0, -6, 0, 1);
