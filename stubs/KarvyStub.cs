@@ -5,13 +5,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Stubs
@@ -34,54 +29,25 @@ namespace Stubs
         /// <summary>GSTR-3B requests by "GSTIN/return period".</summary>
         public readonly Dictionary<string, JObject> GSTR3B = new Dictionary<string, JObject>();
         public string LastTransid = "";
-        private readonly HttpListener listener;
 
         public KarvyStub()
         {
-            listener = Loopback.Listen(out Port);
-            new Thread(Serve) { IsBackground = true }.Start();
+            Port = Loopback.Serve(Handle);
         }
 
-        private void Serve()
+        private object Handle(Request request, ref int status)
         {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context = listener.GetContext();
-                HttpListenerRequest request = context.Request;
-                string body = new StreamReader(request.InputStream).ReadToEnd();
-                string[] path = request.Url.AbsolutePath.Trim('/').Split('/');
-                int status = 200;
-                object answer;
-                try
-                {
-                    lock (Lines)
-                    {
-                        if (string.IsNullOrEmpty(request.Headers["emailid"]) || string.IsNullOrEmpty(request.Headers["password"]))
-                            answer = new { status_cd = "0", error_cd = "AUTH401", message = "Email id and password are required" };
-                        else if (path[0] == "Save")
-                            answer = Save(Kinds.First(k => k[0] == path[1]), JObject.Parse(body));
-                        else if (path[0] == "GetData")
-                            answer = GetData(Kinds.First(k => k[1] == path[1]), request.Url.Query);
-                        else if (request.Url.AbsolutePath == "/WebAPI/GSTR3BInvoice/GSTR3B")
-                            answer = SaveGSTR3B(JToken.Parse(body));
-                        else
-                        {
-                            status = 404;
-                            answer = new { status_cd = "0", error_cd = "404", message = "No such call" };
-                        }
-                    }
-                }
-                catch (Exception exp)
-                {
-                    status = 400;
-                    answer = new { status_cd = "0", error_cd = "400", message = exp.Message };
-                }
-                byte[] reply = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer));
-                context.Response.StatusCode = status;
-                context.Response.ContentType = "application/json";
-                context.Response.OutputStream.Write(reply, 0, reply.Length);
-                context.Response.Close();
-            }
+            string[] path = request.Path.Trim('/').Split('/');
+            if (request.Header("emailid") == "" || request.Header("password") == "")
+                return new { status_cd = "0", error_cd = "AUTH401", message = "Email id and password are required" };
+            if (path[0] == "Save")
+                return Save(Kinds.First(k => k[0] == path[1]), JObject.Parse(request.Body));
+            if (path[0] == "GetData")
+                return GetData(Kinds.First(k => k[1] == path[1]), request.Query);
+            if (request.Path == "/WebAPI/GSTR3BInvoice/GSTR3B")
+                return SaveGSTR3B(JToken.Parse(request.Body));
+            status = 404;
+            return new { status_cd = "0", error_cd = "404", message = "No such call" };
         }
 
         private object Save(string[] kind, JObject body)
@@ -131,11 +97,8 @@ namespace Stubs
             return value == null || value.Type == JTokenType.Null ? "" : value.ToString().Trim();
         }
 
-        private object GetData(string[] kind, string query)
+        private object GetData(string[] kind, Dictionary<string, string> args)
         {
-            // The code writes "?transid=N&&=&&type=invalid".
-            Dictionary<string, string> args = query.TrimStart('?').Split('&').Where(a => a.Contains("=") && !a.StartsWith("="))
-                .ToDictionary(a => a.Substring(0, a.IndexOf('=')), a => Uri.UnescapeDataString(a.Substring(a.IndexOf('=') + 1)));
             List<JObject> lines;
             if (!Lines.TryGetValue(args["transid"], out lines))
                 lines = new List<JObject>();

@@ -27,6 +27,8 @@ namespace GSTReturns.Tests
         private static bool loaded;
         /// <summary>The Karvy stand-in, where the code's Karvy addresses lead.</summary>
         protected static readonly KarvyStub Karvy = StartKarvy();
+        /// <summary>The GSTSure stand-in, where the code's GSTSure address leads.</summary>
+        protected static readonly GSTSureStub GSTSure = StartGSTSure();
 
         protected readonly GSTReturns Returns = new GSTReturns();
 
@@ -54,6 +56,13 @@ namespace GSTReturns.Tests
             Loopback.Route("https://api.karvygst.com/", karvy.Port);
             Loopback.Route("https://api2.karvygst.com/", karvy.Port);
             return karvy;
+        }
+
+        private static GSTSureStub StartGSTSure()
+        {
+            GSTSureStub gstSure = new GSTSureStub();
+            Loopback.Route("https://partners.taxngo.in/", gstSure.Port);
+            return gstSure;
         }
 
         protected static DateTime Day(int year, int month, int day)

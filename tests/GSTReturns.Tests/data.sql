@@ -91,3 +91,31 @@ insert into VATDtl (GLVTSERIES, GLVHNO, GLDREFNO, GLDREFDT, GLHSNCODE, GLCATNAME
     ('PB', '505', '', null, '3004', 'Tablets', 'IG1', 0, 0, 12, 1000, 0, 0, 120, 0, 10),
     ('PD', '601', 'INV\77', '2017-09-02', '3004', 'Tablets', 'IG1', 0, 0, 12, 300, 0, 0, 36, 0, 3),
     ('PD', '602', 'INV\77', '2017-09-02', '3004', 'Tablets', 'IG1', 0, 0, 12, -50, 0, 0, -6, 0, 1);
+
+-- Oct 2017: the GSTSure uploads, one bad line of each kind; OTHERCO never registers.
+insert into Company (CODIR, CONAME, COSTATE, COSTCODE, COGSTNO, COGSTDATE)
+values ('OTHERCO', 'Other Traders', 'Tamil Nadu', '33', '33AAHCT7890E1Z3', '2017-07-01');
+insert into VATHDR (GLVTSERIES, GLVHNO, GLDATE, GLTRNTYPE, GLACNAME, GLGSTNO, GLAMOUNT, GLSNSTCD, GLSNSTATE) values
+    ('SE', '701', '2017-10-03', 'SI', 'Ravi', '27AABCR5678B1ZC', 1645, '27', 'Maharashtra'),
+    ('Sz', '702', '2017-10-04', 'SI', 'Ravi', '27AABCR5678B1ZC', 112, '27', 'Maharashtra'),
+    ('SE', '703', '2017-10-05', 'SI', 'Ravi', '27AABCR5678B1ZX', 112, '27', 'Maharashtra'),
+    ('SF', '801', '2017-10-10', 'SR', 'Ravi', '27AABCR5678B1ZC', 112, '27', 'Maharashtra'),
+    ('SF', '802', '2017-10-11', 'SR', 'Ravi', '27AABCR5678B1ZX', 45, '27', 'Maharashtra'),
+    ('PE', '901', '2017-10-06', 'PI', 'Mehta', '24AAGCM3456D1ZQ', 1120, '24', 'Gujarat'),
+    ('Px', '902', '2017-10-07', 'PI', 'Mehta', '24AAGCM3456D1ZQ', 112, '24', 'Gujarat'),
+    ('PE', '903', '2017-10-08', 'PI', 'Mehta', '24AAGCM3456D1ZX', 112, '24', 'Gujarat'),
+    ('PF', '951', '2017-10-15', 'PR', 'Mehta', '24AAGCM3456D1ZQ', 224, '24', 'Gujarat'),
+    ('PF', '952', '2017-10-16', 'PR', 'Mehta', '24AAGCM3456D1ZX', 34, '24', 'Gujarat');
+insert into VATDtl (GLVTSERIES, GLVHNO, GLDREFNO, GLDREFDT, GLHSNCODE, GLCATNAME, GLTXSEQNO, GLTAXRATE, GLCGSTRATE,
+    GLIGSTRATE, GLTAXABLE, GLTAXAMT, GLCGSTAMT, GLIGSTAMT, GLTOTQTY) values
+    ('SE', '701', '', null, '3004', 'Tablets', 'SG1', 6, 6, 0, 1000, 60, 60, 0, 10),
+    ('SE', '701', '', null, '3005', 'Dressings', 'SG3', 2.5, 2.5, 0, 500, 12.5, 12.5, 0, 4),
+    ('Sz', '702', 'SE701', '2017-10-03', '3004', 'Tablets', 'SG1', 6, 6, 0, 100, 6, 6, 0, 1),
+    ('SE', '703', '', null, '3004', 'Tablets', 'SG1', 6, 6, 0, 100, 6, 6, 0, 1),
+    ('SF', '801', 'SE701', '2017-10-03', '3004', 'Tablets', 'SG1', 6, 6, 0, 100, 6, 6, 0, 1),
+    ('SF', '802', 'SE703', '2017-10-05', '3004', 'Tablets', 'SG1', 6, 6, 0, -40, -2.4, -2.4, 0, 1),
+    ('PE', '901', '', null, '3004', 'Tablets', 'IG1', 0, 0, 12, 1000, 0, 0, 120, 10),
+    ('Px', '902', 'PE901', '2017-10-06', '3004', 'Tablets', 'IG1', 0, 0, 12, 100, 0, 0, 12, 1),
+    ('PE', '903', '', null, '3004', 'Tablets', 'IG1', 0, 0, 12, 100, 0, 0, 12, 1),
+    ('PF', '951', 'PE901', '2017-10-06', '3004', 'Tablets', 'IG1', 0, 0, 12, 200, 0, 0, 24, 2),
+    ('PF', '952', 'PE903', '2017-10-08', '3004', 'Tablets', 'IG1', 0, 0, 12, -30, 0, 0, -3.6, 1);
