@@ -5,7 +5,6 @@
 #   bash run.sh example   builds and runs the example
 set -euo pipefail
 cd "$(dirname "$0")"
-export MONO_IOMAP=all LANG=en_IN.UTF-8
 
 if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null || ! command -v pg_lsclusters >/dev/null; then
     apt-get update -q
@@ -21,6 +20,8 @@ for db in gst gst_test; do
 done
 PGPASSWORD=gst psql -h 127.0.0.1 -U gst -d gst -v ON_ERROR_STOP=1 -q -f db/schema.sql -f stubs/sample.sql
 
+# The code's backslash paths, and the culture that the program's users run.
+export MONO_IOMAP=all LANG=en_IN.UTF-8
 case "${1:-test}" in
 test)
     log=$(mktemp)
