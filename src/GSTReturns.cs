@@ -514,28 +514,27 @@ namespace GSTReturns
                         foreach (DataRow temp in Details.Tables[0].Rows)
                         {
                             // A GSTIN whose first two characters are not digits is reported and
-                            // skipped. The counter still advances, so the comma logic stays
-                            // aligned with the row count.
+                            // skipped.
                             if (temp["GST"].ToString().Trim() != "" && temp["GST"].ToString().Trim().Length >= 2 && !General.IsDigit(temp["GST"].ToString().Trim().Substring(0, 2)))
                             {
                                 errStr.AppendLine("Invoice No : " + temp["InvNo"].ToString() + " Invoice Date : " + temp["EntryDate"].ToString() + " Error : Invalid GSTIN Format, First Two Characers must be state code ");
-                                i++;
                                 continue;
                             }
                             // Rows where the party GSTIN equals the company's own GSTIN are
-                            // skipped but still counted. Because skipped rows are still counted,
-                            // the comma check can leave a trailing comma before the closing
-                            // bracket.
+                            // skipped. i counts the lines written, and a comma goes before each
+                            // one after the first.
                             if (string.IsNullOrWhiteSpace(temp["GST"].ToString()) || Company.Tables[0].Rows[0]["COGSTNO"].ToString() != temp["GST"].ToString())
                             {
+                                if (i > 1)
+                                    sb.AppendLine(",");
                                 sb.AppendLine("{");
                                 sb.AppendLine("\"processgstin\":\"" + Company.Tables[0].Rows[0]["COGSTNO"].ToString() + "\",");
                                 sb.AppendLine("\"branchcode\":\"\",");
                                 sb.AppendLine("\"statecode\":\"" + Company.Tables[0].Rows[0]["COSTCODE"].ToString() + "\",");
                                 // Values are concatenated into the JSON by hand, so backslashes
-                                // and slashes in party names are replaced with spaces. Quotes are
-                                // not escaped.
-                                sb.AppendLine("\"CustomerName\":\"" + temp["PartyWithoutAlias"].ToString().Replace(@"\", " ").Replace(@"/", " ") + "\",");
+                                // and slashes in party names are replaced with spaces, and quotes
+                                // are escaped.
+                                sb.AppendLine("\"CustomerName\":\"" + temp["PartyWithoutAlias"].ToString().Replace(@"\", " ").Replace(@"/", " ").Replace("\"", "\\\"") + "\",");
                                 sb.AppendLine("\"CustomerGSTIN\":\"" + temp["GST"].ToString() + "\",");
                                 sb.AppendLine("\"InvoiceNo\":\"" + temp["Series"].ToString() + temp["InvNo"].ToString() + "\",");
                                 sb.AppendLine("\"InvoiceDate\":\"" + temp["EntryDate"].ToString() + "\",");
@@ -567,10 +566,8 @@ namespace GSTReturns
                                 sb.AppendLine("\"attractReverseCharge\":\"" + (string.IsNullOrWhiteSpace(Company.Tables[0].Rows[0]["COGSTNO"].ToString()) && !string.IsNullOrWhiteSpace(temp["GST"].ToString()) ? "yes" : "no") + "\",");
                                 sb.AppendLine("\"productID\":\"" + temp["HSNCODE"].ToString() + "\"");
                                 sb.AppendLine("}");
-                                if (i < count)
-                                    sb.AppendLine(",");
+                                i++;
                             }
-                            i++;
                         }
                         sb.AppendLine("]}");
                         string data = sb.ToString();
@@ -711,14 +708,15 @@ namespace GSTReturns
                             if (temp["GST"].ToString().Trim() != "" && temp["GST"].ToString().Trim().Length >= 2 && !General.IsDigit(temp["GST"].ToString().Trim().Substring(0, 2)))
                             {
                                 errStr.AppendLine("Invoice No : " + temp["InvNo"].ToString() + " Invoice Date : " + temp["EntryDate"].ToString() + " Error : Invalid GSTIN Format, First Two Characers must be state code ");
-                                i++;
                                 continue;
                             }
+                            if (i > 1)
+                                sb.AppendLine(",");
                             sb.AppendLine("{");
                             sb.AppendLine("\"processgstin\":\"" + Company.Tables[0].Rows[0]["COGSTNO"].ToString() + "\",");
                             sb.AppendLine("\"branchcode\":\"\",");
                             sb.AppendLine("\"GSTIN\":\"" + temp["GST"].ToString() + "\",");
-                            sb.AppendLine("\"CustomerName\":\"" + temp["PartyWithoutAlias"].ToString().Replace(@"\", " ").Replace(@"/", " ") + "\",");
+                            sb.AppendLine("\"CustomerName\":\"" + temp["PartyWithoutAlias"].ToString().Replace(@"\", " ").Replace(@"/", " ").Replace("\"", "\\\"") + "\",");
                             // A positive taxable amount is sent as a Credit note, and zero or
                             // negative as Debit.
                             if (System.Convert.ToDecimal(temp["TaxableAmt"]) > 0)
@@ -746,8 +744,6 @@ namespace GSTReturns
                             sb.AppendLine("\"CessRate\":\"\",");
                             sb.AppendLine("\"CessAmount\":\"\"");
                             sb.AppendLine("}");
-                            if (i < count)
-                                sb.AppendLine(",");
                             i++;
                         }
                         sb.AppendLine("]}");
@@ -867,7 +863,6 @@ namespace GSTReturns
                             if (temp["GST"].ToString().Trim() != "" && temp["GST"].ToString().Trim().Length >= 2 && !General.IsDigit(temp["GST"].ToString().Trim().Substring(0, 2)))
                             {
                                 errStr.AppendLine("Invoice No : " + temp["InvNo"].ToString() + " Invoice Date : " + temp["EntryDate"].ToString() + " Error : Invalid GSTIN Format, First Two Characers must be state code ");
-                                i++;
                                 continue;
                             }
                             // Purchases are sent when the row is reverse charge, unregistered, or
@@ -876,17 +871,18 @@ namespace GSTReturns
                             {
                                 // Invoice totals are recomputed over all rows of the same series
                                 // and voucher number, so each line carries the whole invoice's
-                                // taxable and tax totals. InvNo is compared without quotes, so a
-                                // non-numeric voucher number breaks the filter expression.
-                                decimal BillVal = BrironexConvert.ToDecimal(Details.Tables[0].Compute("Sum(TaxableAmt)","Series='"+temp["Series"]+"' and InvNo="+temp["InvNo"]+ ""));
-                                decimal TaxAval = BrironexConvert.ToDecimal(Details.Tables[0].Compute("Sum(IGSTAmt)+Sum(CGSTAmt)+Sum(TaxAmt)","Series='" + temp["Series"] + "' and InvNo=" + temp["InvNo"] + ""));
+                                // taxable and tax totals.
+                                decimal BillVal = BrironexConvert.ToDecimal(Details.Tables[0].Compute("Sum(TaxableAmt)","Series='"+temp["Series"]+"' and InvNo='"+temp["InvNo"]+ "'"));
+                                decimal TaxAval = BrironexConvert.ToDecimal(Details.Tables[0].Compute("Sum(IGSTAmt)+Sum(CGSTAmt)+Sum(TaxAmt)","Series='" + temp["Series"] + "' and InvNo='" + temp["InvNo"] + "'"));
+                                if (i > 1)
+                                    sb.AppendLine(",");
                                 sb.AppendLine("{");
                                 sb.AppendLine("\"processgstin\":\"" + Company.Tables[0].Rows[0]["COGSTNO"].ToString() + "\",");
                                 sb.AppendLine("\"branchcode\":\"\",");
                                 sb.AppendLine("\"gstinAvailable\":\"" + (string.IsNullOrWhiteSpace(temp["GST"].ToString())?"no":"yes") + "\",");
                                 sb.AppendLine("\"supplierGSTIN\":\"" + temp["GST"].ToString().Trim() + "\",");
                                 sb.AppendLine("\"gstinInvoiceType\":\"" + (string.IsNullOrWhiteSpace(temp["GST"].ToString()) ? "" : "R") + "\",");
-                                sb.AppendLine("\"supplierName\":\"" + temp["PartyWithoutAlias"].ToString().Replace(@"\", " ").Replace(@"/", " ") + "\",");
+                                sb.AppendLine("\"supplierName\":\"" + temp["PartyWithoutAlias"].ToString().Replace(@"\", " ").Replace(@"/", " ").Replace("\"", "\\\"") + "\",");
                                 // The supplier's reference number is used as the invoice number
                                 // when present, with spaces removed and backslashes turned into
                                 // slashes. Otherwise series plus voucher number is used.
@@ -922,10 +918,8 @@ namespace GSTReturns
                                 sb.AppendLine("\"itcutgstRate\":\"\",");
                                 sb.AppendLine("\"itcCessRate\":\"\"");
                                 sb.AppendLine("}");
-                                if (i < count)
-                                    sb.AppendLine(",");
+                                i++;
                             }
-                            i++;
                         }
                         sb.AppendLine("]}");
                         string data = sb.ToString();
@@ -1063,9 +1057,10 @@ namespace GSTReturns
                             if (temp["GST"].ToString().Trim() != "" && temp["GST"].ToString().Trim().Length >= 2 && !General.IsDigit(temp["GST"].ToString().Trim().Substring(0, 2)))
                             {
                                 errStr.AppendLine("Invoice No : " + temp["InvNo"].ToString() + " Invoice Date : " + temp["EntryDate"].ToString() + " Error : Invalid GSTIN Format, First Two Characers must be state code ");
-                                i++;
                                 continue;
                             }
+                            if (i > 1)
+                                sb.AppendLine(",");
                             sb.AppendLine("{");
                             sb.AppendLine("\"processgstin\":\"" + Company.Tables[0].Rows[0]["COGSTNO"].ToString() + "\",");
                             sb.AppendLine("\"branchcode\":\"\",");
@@ -1074,7 +1069,7 @@ namespace GSTReturns
                                 sb.AppendLine("\"Typeofnote\":\"Credit\",");
                             else
                                 sb.AppendLine("\"Typeofnote\":\"Debit\",");
-                            sb.AppendLine("\"Name\":\"" + temp["PartyWithoutAlias"].ToString().Replace(@"\", " ").Replace(@"/", " ") + "\",");
+                            sb.AppendLine("\"Name\":\"" + temp["PartyWithoutAlias"].ToString().Replace(@"\", " ").Replace(@"/", " ").Replace("\"", "\\\"") + "\",");
                             sb.AppendLine("\"RevisedDCNoteNo\":\"" + temp["Series"].ToString() + temp["InvNo"].ToString() + "\",");
                             sb.AppendLine("\"RevisedDCNoteDate\":\"" + temp["EntryDate"].ToString() + "\",");
                             sb.AppendLine("\"TotalDiffValue\":\"" + temp["BillAmt"].ToString() + "\",");
@@ -1101,8 +1096,6 @@ namespace GSTReturns
                             sb.AppendLine("\"ITCTotalUTGST\":\"\",");
                             sb.AppendLine("\"ITCTotalCess\":\"\"");
                             sb.AppendLine("}");
-                            if (i < count)
-                                sb.AppendLine(",");
                             i++;
                         }
                         sb.AppendLine("]}");
@@ -1293,7 +1286,8 @@ namespace GSTReturns
                 object[] values = new object[] { "SI/PI/SR/PR", DateFrom, DateUpto, "", "", pComp, false };
                 SystemClass.GlobalConnection.GetDataSet(Details, "uspGetBillDetails", fields, values);
                 // B2B outward totals take only SI rows whose tax code is one of the listed SG and
-                // IG codes. The other figures in the request stay at their zero initial values.
+                // IG codes. The other figures in the request stay at their zero initial values,
+                // and the inter-state supply lists stay empty.
                 totalb2btaxval = BrironexConvert.ToDecimal(Details.Tables[0].Compute("Sum(TaxableAmt)", "TranDesc='SI' And TaxCode In ('SG1','SG2','SG3','SG4','IG1','IG2','IG3','IG4')"));
                 totalb2biamt = BrironexConvert.ToDecimal(Details.Tables[0].Compute("Sum(IGSTAMT)", "TranDesc='SI' And TaxCode In ('SG1','SG2','SG3','SG4','IG1','IG2','IG3','IG4')"));
                 totalb2bcamt = BrironexConvert.ToDecimal(Details.Tables[0].Compute("Sum(CGSTAMT)", "TranDesc='SI' And TaxCode In ('SG1','SG2','SG3','SG4','IG1','IG2','IG3','IG4')"));
@@ -1313,12 +1307,12 @@ namespace GSTReturns
                 sb.AppendLine("\"iamt\":" + totalb2biamt.ToString() + ",");
                 sb.AppendLine("\"camt\":" + totalb2bcamt.ToString() + ",");
                 sb.AppendLine("\"samt\":" + totalb2bsamt.ToString() + ",");
-                sb.AppendLine("\"csamt\":" + totalb2bcsamt.ToString()+ ",");
+                sb.AppendLine("\"csamt\":" + totalb2bcsamt.ToString());
                 sb.AppendLine("},");
                 sb.AppendLine("\"osup_zero\": {");
                 sb.AppendLine("\"txval\":" + b2czero.ToString()  + ",");
                 sb.AppendLine("\"iamt\":" + b2cziamt.ToString()  + ",");
-                sb.AppendLine("\"csamt\":" + b2czcsamt.ToString()+ ",");
+                sb.AppendLine("\"csamt\":" + b2czcsamt.ToString());
                 sb.AppendLine("  },");
                 sb.AppendLine("\"osup_nil_exmp\": { \"txval\":" + nilexmp.ToString() + " },");
                 sb.AppendLine("\"isup_rev\":{");
@@ -1326,31 +1320,16 @@ namespace GSTReturns
                 sb.AppendLine("\"iamt\":" + b2brciamt.ToString()+ ",");
                 sb.AppendLine("\"camt\":" + b2brccamt.ToString()+ ",");
                 sb.AppendLine("\"samt\":" + b2brcsamt.ToString()+ ",");
-                sb.AppendLine("\"csamt\":" + b2brccsamt.ToString()+ ",");
+                sb.AppendLine("\"csamt\":" + b2brccsamt.ToString());
                 sb.AppendLine(" },");
                 sb.AppendLine("\"osup_nongst\": {\"txval\":" + nongstsup.ToString() + " }");
                 sb.AppendLine(" },");
                 sb.AppendLine("\"inter_sup\": {");
                 sb.AppendLine("\"unreg_details\": [");
-                sb.AppendLine("    {");
-                sb.AppendLine("\"pos\":33,");
-                sb.AppendLine("\"txval\":"+(int)540+",");
-                sb.AppendLine("\"iamt\":"+ (int)590);
-                sb.AppendLine("}");
                 sb.AppendLine("],");
                 sb.AppendLine("\"comp_details\": [");
-                sb.AppendLine(" {" );
-                sb.AppendLine("\"pos\":33,");
-                sb.AppendLine("\"txval\":" + (int)540 + ",");
-                sb.AppendLine("\"iamt\":" + (int)998);
-                sb.AppendLine(" }");
                 sb.AppendLine("  ],");
                 sb.AppendLine("\"uin_details\": [");
-                sb.AppendLine("{");
-                sb.AppendLine("\"pos\":33,");
-                sb.AppendLine("\"txval\":" + (int)120 + ",");
-                sb.AppendLine("\"iamt\":" + (int)309);
-                sb.AppendLine("}");
                 sb.AppendLine("]");
                 sb.AppendLine("},");
                 sb.AppendLine("\"itc_elg\": {");
@@ -1360,7 +1339,7 @@ namespace GSTReturns
                 sb.AppendLine("\"iamt\": 0,");
                 sb.AppendLine("\"camt\": 0,");
                 sb.AppendLine("\"samt\":0,");
-                sb.AppendLine("\"csamt\": 0,");
+                sb.AppendLine("\"csamt\": 0");
                 sb.AppendLine("}");
                 sb.AppendLine(" ],");
                 sb.AppendLine("\"itc_rev\": [");
@@ -1376,7 +1355,7 @@ namespace GSTReturns
                 sb.AppendLine("\"iamt\":0,");
                 sb.AppendLine("\"camt\":0,");
                 sb.AppendLine("\"samt\":0,");
-                sb.AppendLine("\"csamt\":0,");
+                sb.AppendLine("\"csamt\":0");
                 sb.AppendLine("},");
                 sb.AppendLine("\"itc_inelg\": [");
                 sb.AppendLine("{");
@@ -1393,7 +1372,7 @@ namespace GSTReturns
                 sb.AppendLine(" {");
                 sb.AppendLine("\"type\":\"GST\",");
                 sb.AppendLine("\"inter\":0,");
-                sb.AppendLine("\"intra\":0,");
+                sb.AppendLine("\"intra\":0");
                 sb.AppendLine(" }");
                 sb.AppendLine("  ]" );
                 sb.AppendLine(" },");
@@ -1402,7 +1381,7 @@ namespace GSTReturns
                 sb.AppendLine("\"iamt\":0,");
                 sb.AppendLine("\"camt\":0,");
                 sb.AppendLine("\"samt\":0,");
-                sb.AppendLine("\"csamt\":0,");
+                sb.AppendLine("\"csamt\":0");
                 sb.AppendLine(" }");
                 sb.AppendLine(" }");
                 sb.AppendLine("}");
@@ -1423,15 +1402,20 @@ namespace GSTReturns
                 httpWebRequest.Method = "POST";
                 using (var streamWriter = httpWebRequest.GetRequestStream())
                 {
-                    byte[] byte1 = System.Text.Encoding.ASCII.GetBytes(data);
+                    byte[] byte1 = System.Text.Encoding.UTF8.GetBytes(data);
                     streamWriter.Write(byte1, 0, byte1.Length);
                     streamWriter.Flush();
                 }
-                // The response is read but not checked; success or failure from the server is not
-                // passed back. Only exceptions set the returned message.
-                var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-                StreamReader strmr = new StreamReader(httpResponse.GetResponseStream());
-                var result = strmr.ReadToEnd();
+                // Status "0" in the response returns the server's error, as an exception returns
+                // its message.
+                using (var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse())
+                using (StreamReader strmr = new StreamReader(httpResponse.GetResponseStream()))
+                {
+                    var result = strmr.ReadToEnd();
+                    KarvyResponse Rslt = JsonConvert.DeserializeObject<KarvyResponse>(result);
+                    if (Rslt.status_cd == "0")
+                        message = Rslt.error_cd + " " + Rslt.message;
+                }
             }
             catch (Exception exp)
             {
@@ -1707,7 +1691,7 @@ namespace GSTReturns
                     sb.AppendLine("\"taxpayer_gstin\":\"" + Company.Tables[0].Rows[0]["COGSTNO"].ToString() + "\",");
                     sb.AppendLine("\"counter_party_gstin\":\"" + temp["GST"].ToString() + "\",");
                     sb.AppendLine("\"reverse_charge_supply\":\"" + (GeneralClass.BrironexConvert.ToBoolean(temp["ReverseCharge"]) ? "yes" : "no") + "\",");
-                    sb.AppendLine("\"counter_party_name\":\"" + temp["PartyWithoutAlias"].ToString().Replace(@"\", " ").Replace(@"/", " ") + "\",");
+                    sb.AppendLine("\"counter_party_name\":\"" + temp["PartyWithoutAlias"].ToString().Replace(@"\", " ").Replace(@"/", " ").Replace("\"", "\\\"") + "\",");
                     sb.AppendLine("\"counter_party_state\":\"" + temp["StateName"].ToString() + "\",");
                     sb.AppendLine("\"ship_to_country\":\"India\",");
                     sb.AppendLine("\"original_invoice_number\":\"\",");
@@ -2081,7 +2065,7 @@ namespace GSTReturns
                 // previous copy.
                 File.WriteAllText(General.gblstrExecutableDir + @"\KarvyUpload.txt", Data);
                 Stream stream = httpWebRequest.GetRequestStream();
-                byte[] byte1 = System.Text.Encoding.ASCII.GetBytes(Data);
+                byte[] byte1 = System.Text.Encoding.UTF8.GetBytes(Data);
                 stream.Write(byte1, 0, byte1.Length);
                 var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
@@ -2193,7 +2177,7 @@ namespace GSTReturns
                     httpWebRequest.Headers.Add("encoded-authorization", encoded_authorization);
                 httpWebRequest.Method = Method;
                 Stream stream = httpWebRequest.GetRequestStream();
-                byte[] byte1 = System.Text.Encoding.ASCII.GetBytes(Data);
+                byte[] byte1 = System.Text.Encoding.UTF8.GetBytes(Data);
                 stream.Write(byte1, 0, byte1.Length);
                 var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))

@@ -42,12 +42,12 @@ namespace Stubs
             }
             if (path == "/hita/parties/create_party.json")
             {
-                JObject party = (JObject)JObject.Parse(request.Body)["party"];
+                JObject party = (JObject)request.Json()["party"];
                 Parties[(string)party["gstin"]] = party;
                 return new { code = "200", message = "Party " + party["gstin"] + " registered" };
             }
             if (path == "/hitasp/api/v1/txn_upload/upload_data.json")
-                return Upload(JArray.Parse(request.Body), request.Header("encoded-authorization"), ref status);
+                return Upload((JArray)request.Json(), request.Header("encoded-authorization"), ref status);
             Dictionary<string, string> args = request.Query;
             if (!Parties.ContainsKey(args["gstin"]))
             {

@@ -41,11 +41,11 @@ namespace Stubs
             if (request.Header("emailid") == "" || request.Header("password") == "")
                 return new { status_cd = "0", error_cd = "AUTH401", message = "Email id and password are required" };
             if (path[0] == "Save")
-                return Save(Kinds.First(k => k[0] == path[1]), JObject.Parse(request.Body));
+                return Save(Kinds.First(k => k[0] == path[1]), (JObject)request.Json());
             if (path[0] == "GetData")
                 return GetData(Kinds.First(k => k[1] == path[1]), request.Query);
             if (request.Path == "/WebAPI/GSTR3BInvoice/GSTR3B")
-                return SaveGSTR3B(JToken.Parse(request.Body));
+                return SaveGSTR3B(request.Json());
             status = 404;
             return new { status_cd = "0", error_cd = "404", message = "No such call" };
         }

@@ -8,8 +8,10 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Stubs
 {
@@ -113,6 +115,17 @@ namespace Stubs
             Path = url.AbsolutePath;
             Query = url.Query.TrimStart('?').Split('&').Where(a => a.IndexOf('=') > 0)
                 .ToDictionary(a => a.Substring(0, a.IndexOf('=')), a => Uri.UnescapeDataString(a.Substring(a.IndexOf('=') + 1)));
+        }
+
+        /// <summary>
+        /// The body as JSON, read as RFC 8259 has it: Newtonsoft alone also takes a comma before a
+        /// closing bracket, which a strict server refuses.
+        /// </summary>
+        public JToken Json()
+        {
+            if (Regex.IsMatch(Body, "^(?:[^\"]|\"(?:[^\"\\\\]|\\\\.)*\")*?,\\s*[}\\]]"))
+                throw new JsonReaderException("A comma before a closing bracket");
+            return JToken.Parse(Body);
         }
 
         public string Header(string name)

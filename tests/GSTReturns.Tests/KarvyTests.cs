@@ -93,6 +93,10 @@ namespace GSTReturns.Tests
                 + "Invoice No : SB304 Invoice Date : 08/09/2017 Error : Invalid GSTIN 24AAGCM3456D1ZX" + NL, errors);
             Assert.Equal(new[] { "SB301", "SB304" }, Sent("InvoiceNo"));
             Assert.Equal(new[] { "27AAACS1234A1Z2", "27AAACS1234A1Z2" }, Sent("processgstin"));
+
+            // The period's last bills are skipped (a bad GSTIN, then the company's own): no comma is left behind.
+            Fox(() => Returns.UploadSalesFox(From, Day(2017, 9, 7), ExecutableDir, Email, Password, "TESTCO"));
+            Assert.Equal(new[] { "SB301" }, Sent("InvoiceNo"));
         }
 
         [Fact]
@@ -104,6 +108,10 @@ namespace GSTReturns.Tests
             Assert.Equal(new[] { "SC401", "SC403" }, Sent("RevisedDCNoteNo"));
             Assert.Equal(new[] { "Credit", "Debit" }, Sent("Typeofnote"));
             Assert.Equal(new[] { "SB301", "SB301" }, Sent("OrginalInvNo"));
+
+            // The last note has a bad GSTIN and is skipped.
+            Fox(() => Returns.UploadSalesCrNoteFox(From, Day(2017, 9, 11), ExecutableDir, Email, Password, "TESTCO"));
+            Assert.Equal(new[] { "SC401" }, Sent("RevisedDCNoteNo"));
         }
 
         [Fact]
@@ -121,6 +129,10 @@ namespace GSTReturns.Tests
             Assert.Equal(new[] { "210", "210", "60", "0", "120" }, Sent("TotalTaxITC"));
             Assert.Equal(new[] { "no", "no", "yes", "no", "no" }, Sent("reverseCharge"));
             Assert.Equal(new[] { "24", "24", "27", "", "24" }, Sent("pos"));
+
+            // The last bill (the company's own GSTIN) stays out.
+            Fox(() => Returns.UploadPurchaseFox(From, Day(2017, 9, 5), ExecutableDir, Email, Password, "TESTCO"));
+            Assert.Equal(new[] { "INV77/A", "INV77/A", "PB502" }, Sent("InvoiceNo"));
         }
 
         [Fact]
@@ -134,7 +146,7 @@ namespace GSTReturns.Tests
         }
 
         [Fact]
-        public void UploadGSTR3BFox_SendsTheB2BOutwardTotals()
+        public void UploadGSTR3BFox_SendsTheB2BOutwardTotals_ReturnsKarvysError()
         {
             Assert.Equal("", Fox(() => Returns.UploadGSTR3BFox(From, Upto, ExecutableDir, Email, Password, "TESTCO")));
 
@@ -143,6 +155,12 @@ namespace GSTReturns.Tests
             JToken outward = request["sup_details"]["osup_det"];
             Assert.Equal(new decimal[] { 3000, 300, 60, 60, 5 },
                 new[] { "txval", "iamt", "camt", "samt", "csamt" }.Select(f => (decimal)outward[f]));
+            // No made-up inter-state supplies are filed.
+            Assert.All(request["inter_sup"].Children<JProperty>(), list => Assert.Empty(list.Value));
+
+            // Karvy's error status comes back as the message.
+            Assert.Equal("AUTH401 Email id and password are required",
+                Fox(() => Returns.UploadGSTR3BFox(From, Upto, ExecutableDir, Email, "", "TESTCO")));
         }
 
         [Fact]
