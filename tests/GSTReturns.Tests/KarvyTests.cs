@@ -140,7 +140,9 @@ namespace GSTReturns.Tests
         {
             string errors = Fox(() => Returns.UploadPurCrNoteFox(From, Upto, ExecutableDir, Email, Password, "TESTCO"));
 
-            Assert.Equal("Cr/Dr Note No : PD602 Cr/Dr Note Date : 16/09/2017 Error : Invalid GSTIN 24AAGCM3456D1ZX" + NL, errors);
+            // The last note has a bad GSTIN and is skipped.
+            Assert.Equal("Invoice No : 603 Invoice Date : 17/09/2017 Error : Invalid GSTIN Format, First Two Characers must be state code " + NL
+                + "Cr/Dr Note No : PD602 Cr/Dr Note Date : 16/09/2017 Error : Invalid GSTIN 24AAGCM3456D1ZX" + NL, errors);
             Assert.Equal(new[] { "Credit", "Debit" }, Sent("Typeofnote"));
             Assert.Equal(new[] { "INV/77", "INV/77" }, Sent("OrginalInvNo"));
         }

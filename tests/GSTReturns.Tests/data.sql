@@ -73,7 +73,8 @@ insert into VATHDR (GLVTSERIES, GLVHNO, GLDATE, GLTRNTYPE, GLACNAME, GLGSTNO, GL
     ('PB', '504', '2017-09-06', 'PI', 'Farmer', '', 500, '27', 'Maharashtra', '', null, false),
     ('PB', '505', '2017-09-07', 'PI', 'Mehta', '24AAGCM3456D1ZX', 1120, '24', 'Gujarat', 'INV 78', '2017-09-07', false),
     ('PD', '601', '2017-09-15', 'PR', 'Mehta', '24AAGCM3456D1ZQ', 336, '24', 'Gujarat', '', null, false),
-    ('PD', '602', '2017-09-16', 'PR', 'Mehta', '24AAGCM3456D1ZX', 56, '24', 'Gujarat', '', null, false);
+    ('PD', '602', '2017-09-16', 'PR', 'Mehta', '24AAGCM3456D1ZX', 56, '24', 'Gujarat', '', null, false),
+    ('PD', '603', '2017-09-17', 'PR', 'Typo Traders', 'AB1234567890123', 56, '27', 'Maharashtra', '', null, false);
 insert into VATDtl (GLVTSERIES, GLVHNO, GLDREFNO, GLDREFDT, GLHSNCODE, GLCATNAME, GLTXSEQNO, GLTAXRATE, GLCGSTRATE,
     GLIGSTRATE, GLTAXABLE, GLTAXAMT, GLCGSTAMT, GLIGSTAMT, GLADSCAMT, GLTOTQTY) values
     ('SB', '301', '', null, '3004', 'Tablets', 'IG1', 0, 0, 12, 1000, 0, 0, 120, 5, 10),
@@ -90,7 +91,8 @@ insert into VATDtl (GLVTSERIES, GLVHNO, GLDREFNO, GLDREFDT, GLHSNCODE, GLCATNAME
     ('PB', '504', '', null, '0701', 'Vegetables', 'SG0', 0, 0, 0, 500, 0, 0, 0, 0, 50),
     ('PB', '505', '', null, '3004', 'Tablets', 'IG1', 0, 0, 12, 1000, 0, 0, 120, 0, 10),
     ('PD', '601', 'INV\77', '2017-09-02', '3004', 'Tablets', 'IG1', 0, 0, 12, 300, 0, 0, 36, 0, 3),
-    ('PD', '602', 'INV\77', '2017-09-02', '3004', 'Tablets', 'IG1', 0, 0, 12, -50, 0, 0, -6, 0, 1);
+    ('PD', '602', 'INV\77', '2017-09-02', '3004', 'Tablets', 'IG1', 0, 0, 12, -50, 0, 0, -6, 0, 1),
+    ('PD', '603', 'PB502', '2017-09-04', '3004', 'Tablets', 'SG1', 6, 6, 0, 50, 3, 3, 0, 0, 1);
 
 -- Oct 2017: the GSTSure uploads, one bad line of each kind; OTHERCO never registers.
 insert into Company (CODIR, CONAME, COSTATE, COSTCODE, COGSTNO, COGSTDATE)
