@@ -23,38 +23,38 @@ namespace GSTReturns
         public DataSet UploadSalesData(string TranAlias, DateTime DateFrom, DateTime DateUpto, Int64 FKLocationID, Int64 FKUserID,
             string EMailID , string Password)
         {
-            DataSet tap = null;
-            DataSet temp = new DataSet();
-            GlobalConnection.GetDataSet(temp, "uspGetGSTSales", 
+            DataSet err = null;
+            DataSet Details = new DataSet();
+            GlobalConnection.GetDataSet(Details, "uspGetGSTSales", 
                 new string []{"TranAlias","DateFrom","DateUpto","FKLocationID","FKUserID"},
                 new object []{TranAlias,DateFrom,DateUpto,FKLocationID,FKUserID});
-            if (temp != null && temp.Tables.Count > 0 && temp.Tables[0].Rows.Count > 0)
+            if (Details != null && Details.Tables.Count > 0 && Details.Tables[0].Rows.Count > 0)
             {
                 // The table name becomes the JSON array key, because JsonConvert writes a DataSet
                 // as an object of named table arrays.
-                temp.Tables[0].TableName = "salesinvoicelist";
-                string data = JsonConvert.SerializeObject(temp);
+                Details.Tables[0].TableName = "salesinvoicelist";
+                string data = JsonConvert.SerializeObject(Details);
                 string URL = "https://api.karvygst.com/Save/GSTR1SalesInvoice";
                 string Method = "POST";
                 string transid = UploadDataKarvy(data,URL,Method,EMailID,Password);
                 if (!string.IsNullOrWhiteSpace(transid))
                 {
-                    tap = ValidateDataKarvy("https://api.karvygst.com/GetData/SalesInvoice?transid=" + transid.Trim() + "&&=&&type=invalid",
+                    err = ValidateDataKarvy("https://api.karvygst.com/GetData/SalesInvoice?transid=" + transid.Trim() + "&&=&&type=invalid",
                         "GET", EMailID, Password);
-                    if (tap != null && tap.Tables.Count > 0 && tap.Tables[0].Rows.Count > 0)
+                    if (err != null && err.Tables.Count > 0 && err.Tables[0].Rows.Count > 0)
                     {
-                        foreach (DataColumn tem in tap.Tables[0].Columns)
+                        foreach (DataColumn column in err.Tables[0].Columns)
                         {
                             // Every returned column except invoice number, date and error gets an
                             // "ID" suffix. This keeps only those three names recognisable to the
                             // grid that shows them.
-                            if (!(tem.ColumnName.ToUpper() == "INVOICENO" || tem.ColumnName.ToUpper() == "INVOICEDATE" || tem.ColumnName.ToUpper() == "VALIDATIONERROR"))
-                                tem.ColumnName = tem.ColumnName +"ID";
+                            if (!(column.ColumnName.ToUpper() == "INVOICENO" || column.ColumnName.ToUpper() == "INVOICEDATE" || column.ColumnName.ToUpper() == "VALIDATIONERROR"))
+                                column.ColumnName = column.ColumnName +"ID";
                         }
                     }
                 }
             }
-            return tap;
+            return err;
         }
         /// <summary>
         /// upload sales credit note data
@@ -62,36 +62,36 @@ namespace GSTReturns
         public DataSet UploadSalesCrData(string TranAlias, DateTime DateFrom, DateTime DateUpto, Int64 FKLocationID, Int64 FKUserID,
             string EMailID, string Password)
         {
-            DataSet tap = null;
-            DataSet temp = new DataSet();
-            GlobalConnection.GetDataSet(temp, "uspGetGSTSalesCrNote",
+            DataSet err = null;
+            DataSet Details = new DataSet();
+            GlobalConnection.GetDataSet(Details, "uspGetGSTSalesCrNote",
                 new string[] { "TranAlias", "DateFrom", "DateUpto", "FKLocationID", "FKUserID" },
                 new object[] { TranAlias, DateFrom, DateUpto, FKLocationID, FKUserID });
-            if (temp != null && temp.Tables.Count > 0 && temp.Tables[0].Rows.Count > 0)
+            if (Details != null && Details.Tables.Count > 0 && Details.Tables[0].Rows.Count > 0)
             {
-                temp.Tables[0].TableName = "salescdnlist";
-                string data = JsonConvert.SerializeObject(temp);
+                Details.Tables[0].TableName = "salescdnlist";
+                string data = JsonConvert.SerializeObject(Details);
                 string URL = "https://api.karvygst.com/Save/GSTR1SalesCDN";
                 string Method = "POST";
                 string transid = UploadDataKarvy(data, URL, Method, EMailID, Password);
                 if (!string.IsNullOrWhiteSpace(transid))
                 {
 
-                    tap = ValidateDataKarvy("https://api.karvygst.com/GetData/SalesCDN?transid=" + transid.Trim() + "&&=&&type=invalid",
+                    err = ValidateDataKarvy("https://api.karvygst.com/GetData/SalesCDN?transid=" + transid.Trim() + "&&=&&type=invalid",
                         "GET", EMailID, Password);
-                    if (tap != null && tap.Tables.Count > 0 && tap.Tables[0].Rows.Count > 0)
+                    if (err != null && err.Tables.Count > 0 && err.Tables[0].Rows.Count > 0)
                     {
-                        foreach (DataColumn tem in tap.Tables[0].Columns)
+                        foreach (DataColumn column in err.Tables[0].Columns)
                         {
                             // For notes, the note number, note date and error columns keep their
                             // names; all other columns are renamed.
-                            if (!(tem.ColumnName.ToUpper() == "RevisedDCNoteNo".ToUpper() || tem.ColumnName.ToUpper() == "RevisedDCNoteDate".ToUpper() || tem.ColumnName.ToUpper() == "VALIDATIONERROR"))
-                                tem.ColumnName = tem.ColumnName + "ID";
+                            if (!(column.ColumnName.ToUpper() == "RevisedDCNoteNo".ToUpper() || column.ColumnName.ToUpper() == "RevisedDCNoteDate".ToUpper() || column.ColumnName.ToUpper() == "VALIDATIONERROR"))
+                                column.ColumnName = column.ColumnName + "ID";
                         }
                     }
                 }
             }
-            return tap;
+            return err;
         }
         /// <summary>
         /// upload purchase data
@@ -99,33 +99,33 @@ namespace GSTReturns
         public DataSet UploadPurchaseData(string TranAlias, DateTime DateFrom, DateTime DateUpto, Int64 FKLocationID, Int64 FKUserID,
             string EMailID, string Password)
         {
-            DataSet tap = null;
-            DataSet temp = new DataSet();
-            GlobalConnection.GetDataSet(temp, "uspGetGSTPurchase",
+            DataSet err = null;
+            DataSet Details = new DataSet();
+            GlobalConnection.GetDataSet(Details, "uspGetGSTPurchase",
                 new string[] { "TranAlias", "DateFrom", "DateUpto", "FKLocationID", "FKUserID" },
                 new object[] { TranAlias, DateFrom, DateUpto, FKLocationID, FKUserID });
-            if (temp != null && temp.Tables.Count > 0 && temp.Tables[0].Rows.Count > 0)
+            if (Details != null && Details.Tables.Count > 0 && Details.Tables[0].Rows.Count > 0)
             {
-                temp.Tables[0].TableName = "PurchaseInvoicelist";
-                string data = JsonConvert.SerializeObject(temp);
+                Details.Tables[0].TableName = "PurchaseInvoicelist";
+                string data = JsonConvert.SerializeObject(Details);
                 string URL = " https://api.karvygst.com/Save/GSTR2PurchaseInvoice";
                 string Method = "POST";
                 string transid = UploadDataKarvy(data, URL, Method, EMailID, Password);
                 if (!string.IsNullOrWhiteSpace(transid))
                 {
-                    tap = ValidateDataKarvy("https://api.karvygst.com/GetData/PurchaseInvoice?transid=" + transid.Trim() + "&&=&&type=invalid",
+                    err = ValidateDataKarvy("https://api.karvygst.com/GetData/PurchaseInvoice?transid=" + transid.Trim() + "&&=&&type=invalid",
                         "GET", EMailID, Password);
-                    if (tap != null && tap.Tables.Count > 0 && tap.Tables[0].Rows.Count > 0)
+                    if (err != null && err.Tables.Count > 0 && err.Tables[0].Rows.Count > 0)
                     {
-                        foreach (DataColumn tem in tap.Tables[0].Columns)
+                        foreach (DataColumn column in err.Tables[0].Columns)
                         {
-                            if (!(tem.ColumnName.ToUpper() == "INVOICENO" || tem.ColumnName.ToUpper() == "INVOICEDATE" || tem.ColumnName.ToUpper() == "VALIDATIONERROR"))
-                                tem.ColumnName = tem.ColumnName + "ID";
+                            if (!(column.ColumnName.ToUpper() == "INVOICENO" || column.ColumnName.ToUpper() == "INVOICEDATE" || column.ColumnName.ToUpper() == "VALIDATIONERROR"))
+                                column.ColumnName = column.ColumnName + "ID";
                         }
                     }
                 }
             }
-            return tap;
+            return err;
         }
         /// <summary>
         /// Upload Purchase Dr Note Data
@@ -133,33 +133,33 @@ namespace GSTReturns
         public DataSet UploadPurDrData(string TranAlias, DateTime DateFrom, DateTime DateUpto, Int64 FKLocationID, Int64 FKUserID,
             string EMailID, string Password)
         {
-            DataSet tap = null;
-            DataSet temp = new DataSet();
-            GlobalConnection.GetDataSet(temp, "uspGetGSTPurDrNote",
+            DataSet err = null;
+            DataSet Details = new DataSet();
+            GlobalConnection.GetDataSet(Details, "uspGetGSTPurDrNote",
                 new string[] { "TranAlias", "DateFrom", "DateUpto", "FKLocationID", "FKUserID" },
                 new object[] { TranAlias, DateFrom, DateUpto, FKLocationID, FKUserID });
-            if (temp != null && temp.Tables.Count > 0 && temp.Tables[0].Rows.Count > 0)
+            if (Details != null && Details.Tables.Count > 0 && Details.Tables[0].Rows.Count > 0)
             {
-                temp.Tables[0].TableName = "PurchaseCDNlist";
-                string data = JsonConvert.SerializeObject(temp);
+                Details.Tables[0].TableName = "PurchaseCDNlist";
+                string data = JsonConvert.SerializeObject(Details);
                 string URL = "https://api.karvygst.com/Save/GSTR2PurchaseCDN";
                 string Method = "POST";
                 string transid = UploadDataKarvy(data, URL, Method, EMailID, Password);
                 if (!string.IsNullOrWhiteSpace(transid))
                 {
-                    tap = ValidateDataKarvy("https://api.karvygst.com/GetData/PurchaseCDN?transid=" + transid.Trim() + "&&=&&type=invalid",
+                    err = ValidateDataKarvy("https://api.karvygst.com/GetData/PurchaseCDN?transid=" + transid.Trim() + "&&=&&type=invalid",
                         "GET", EMailID, Password);
-                    if (tap != null && tap.Tables.Count > 0 && tap.Tables[0].Rows.Count > 0)
+                    if (err != null && err.Tables.Count > 0 && err.Tables[0].Rows.Count > 0)
                     {
-                        foreach (DataColumn tem in tap.Tables[0].Columns)
+                        foreach (DataColumn column in err.Tables[0].Columns)
                         {
-                            if (!(tem.ColumnName.ToUpper() == "RevisedDCNoteNo".ToUpper() || tem.ColumnName.ToUpper() == "RevisedDCNoteDate".ToUpper() || tem.ColumnName.ToUpper() == "VALIDATIONERROR"))
-                                tem.ColumnName = tem.ColumnName + "ID";
+                            if (!(column.ColumnName.ToUpper() == "RevisedDCNoteNo".ToUpper() || column.ColumnName.ToUpper() == "RevisedDCNoteDate".ToUpper() || column.ColumnName.ToUpper() == "VALIDATIONERROR"))
+                                column.ColumnName = column.ColumnName + "ID";
                         }
                     }
                 }
             }
-            return tap;
+            return err;
         }
         /// <summary>
         /// Generate GST Returns for R1
