@@ -166,10 +166,10 @@ namespace GSTReturns
         /// </summary>
         public void GenerateCSVR1(string TranAlias, DateTime DateFrom, DateTime DateUpto, Int64 FKLocationID, Int64 FKUserID)
         {
-            FolderBrowserDialog dialogResult = new FolderBrowserDialog();
-            if (DialogResult.OK == dialogResult.ShowDialog())
+            FolderBrowserDialog folderDialog = new FolderBrowserDialog();
+            if (DialogResult.OK == folderDialog.ShowDialog())
             {
-                string sDirectory = dialogResult.SelectedPath;
+                string sDirectory = folderDialog.SelectedPath;
                 StringBuilder b2b = new StringBuilder();
                 StringBuilder b2cl = new StringBuilder();
                 StringBuilder b2cs = new StringBuilder();
@@ -1430,10 +1430,10 @@ namespace GSTReturns
         public void GenerateCSVR1Fox(DateTime DateFrom, DateTime DateUpto, string ExecutableDir, string pComp)
         {
             #region GenerateCSVR1
-            FolderBrowserDialog dialogResult = new FolderBrowserDialog();
-            if (DialogResult.OK == dialogResult.ShowDialog())
+            FolderBrowserDialog folderDialog = new FolderBrowserDialog();
+            if (DialogResult.OK == folderDialog.ShowDialog())
             {
-                string sDirectory = dialogResult.SelectedPath;
+                string sDirectory = folderDialog.SelectedPath;
                 StringBuilder b2b = new StringBuilder();
                 StringBuilder b2cl = new StringBuilder();
                 StringBuilder b2cs = new StringBuilder();
