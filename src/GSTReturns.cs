@@ -500,13 +500,11 @@ namespace GSTReturns
             int index = ExecutableDir.LastIndexOf(@"\");
             try
             {
-                int count = 0;
                 DataSet err = null;
                 DataSet Company = GetCompany(ExecutableDir.Substring(0, index), ExecutableDir.Substring(index + 1));
                 DataSet Details = GetBilDetails("SI", DateFrom, DateUpto, pComp, false);
                 int i = 1;
-                count = Details.Tables[0].Rows.Count;
-                if (count > 0)
+                if (Details.Tables[0].Rows.Count > 0)
                 {
                     if (UploadData)
                     {
@@ -693,13 +691,11 @@ namespace GSTReturns
             int index = ExecutableDir.LastIndexOf(@"\");
             try
             {
-                int count = 0;
                 DataSet err = null;
                 DataSet Company = GetCompany(ExecutableDir.Substring(0, index), ExecutableDir.Substring(index + 1));
                 DataSet Details = GetBilDetails("SR", DateFrom, DateUpto, pComp, false);
                 int i = 1;
-                count = Details.Tables[0].Rows.Count;
-                if (count > 0)
+                if (Details.Tables[0].Rows.Count > 0)
                 {
                     if (UploadData)
                     {
@@ -848,13 +844,11 @@ namespace GSTReturns
             int index = ExecutableDir.LastIndexOf(@"\");
             try
             {
-                int count = 0;
                 DataSet err = null;
                 DataSet Company = GetCompany(ExecutableDir.Substring(0, index), ExecutableDir.Substring(index + 1));
                 DataSet Details = GetBilDetails("PI", DateFrom, DateUpto, pComp, false);
                 int i = 1;
-                count = Details.Tables[0].Rows.Count;
-                if (count > 0)
+                if (Details.Tables[0].Rows.Count > 0)
                 {
                     if (UploadData)
                     {
@@ -1042,13 +1036,11 @@ namespace GSTReturns
             int index = ExecutableDir.LastIndexOf(@"\");
             try
             {
-                int count = 0;
                 DataSet err = null;
                 DataSet Company = GetCompany(ExecutableDir.Substring(0, index), ExecutableDir.Substring(index + 1));
                 DataSet Details = GetBilDetails("PR", DateFrom, DateUpto, pComp, false);
                 int i = 1;
-                count = Details.Tables[0].Rows.Count;
-                if (count > 0)
+                if (Details.Tables[0].Rows.Count > 0)
                 {
                     if (UploadData)
                     {
