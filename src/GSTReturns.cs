@@ -2174,8 +2174,7 @@ namespace GSTReturns
                 var httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                 using (var streamReader = new StreamReader(httpResponse.GetResponseStream()))
                 {
-                    string result = streamReader.ReadToEnd();
-                    Message = result;
+                    Message = streamReader.ReadToEnd();
                 }
             }
             catch
